@@ -124,9 +124,8 @@ namespace Unit_Updater
                 }
                 else
                 {
-                    // This primary test also accepts paths that contain both "Base" and "IC",
-                    // unlike FilterAll.
-                    if (!filename.Contains("Base") || filename.Contains("IC"))
+                    // Primary files have neither "Base" nor "IC" in the path.
+                    if (!filename.Contains("Base") && !filename.Contains("IC"))
                     {
                         if (filename.Contains("data\\warehouse"))
                         {
@@ -366,7 +365,7 @@ namespace Unit_Updater
                     }
                     else
                     {
-                        if (!filename.Contains("Base") || filename.Contains("IC"))
+                        if (!filename.Contains("Base") && !filename.Contains("IC"))
                         {
                             string new_version = VersionStringFromFile(filename);
                             double num = VersionStringToNumber(new_version);
@@ -408,7 +407,7 @@ namespace Unit_Updater
                     }
                     else
                     {
-                        if (!filename.Contains("Base") || filename.Contains("IC"))
+                        if (!filename.Contains("Base") && !filename.Contains("IC"))
                         {
                             string new_version = VersionStringFromFile(filename);
                             double num = VersionStringToNumber(new_version);

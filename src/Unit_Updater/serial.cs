@@ -673,17 +673,13 @@ namespace Unit_Updater
 			return instruments;
 		}
 
-        public instrument_data GetInstrumentInfo(int id_number)
+        /// <summary>
+        /// The instrument class for a type from the Database; null for none.
+        /// </summary>
+        public static BaseInstrument CreateInstrument(instr_type type)
         {
-            Database database = new Database(working_directory);
-            instrument_data instrument = new instrument_data();
-            string type_name = database.GetName(id_number);
-
-            // An id not present in the database gives no entry for it.
-            if (type_name == "")
-                return null;
-
-            switch (database.GetType(id_number))
+            BaseInstrument instrument_interface = null;
+            switch (type)
             {
                 case instr_type.uvdas:
                     instrument_interface = new UVDAS();
@@ -718,6 +714,23 @@ namespace Unit_Updater
                 case instr_type.none:
                     return null;
             }
+            return instrument_interface;
+        }
+
+        public instrument_data GetInstrumentInfo(int id_number)
+        {
+            Database database = new Database(working_directory);
+            instrument_data instrument = new instrument_data();
+            string type_name = database.GetName(id_number);
+
+            // An id not present in the database gives no entry for it.
+            if (type_name == "")
+                return null;
+
+            BaseInstrument found_interface = CreateInstrument(database.GetType(id_number));
+            if (found_interface == null)
+                return null;
+            instrument_interface = found_interface;
 
             // The port must already carry the baud rate found in InstrumentSearch, because the
             // version and serial queries reuse it.

@@ -1,0 +1,6 @@
+namespace Unit_Updater
+{
+    class Base : BaseInstrument
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Unit_Updater
+{
+    class TES_UI : Base
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Unit_Updater
+{
+    class U80_VDAS : BaseInstrument
+    {
+    }
+}
