@@ -24,7 +24,7 @@ public class JobTests
 
         string[] found = finder.RetreiveInstrumentInfo().Cast<instrument_data>().Select(i => string.Join(" ", i.instrument_name, i.instrument_port, i.instrument_baud,
             i.instrument_connection, i.instrument_version, i.instrument_serial, i.is_secondary)).OrderBy(i => i).ToArray();
-        Assert.Equal(new[] { "TELVERA IC 3 115200 USB 1.4.0 000123 True", "TELVERA UI 3 115200 USB 2.0.1 000123 False", "VDAS2 CoPro 4 9600 Serial 1.1.0 000456 False" }, found);
+        Assert.Equal(new[] { "TELVERA IC 3 115200 USB 1.4.0 000123 True", "TELVERA IC 7 115200 USB 1.5.0 000789 False", "TELVERA UI 3 115200 USB 2.0.1 000123 False", "VDAS2 CoPro 4 9600 Serial 1.1.0 000456 False" }, found);
     }
 
     [Fact]
@@ -57,9 +57,9 @@ public class JobTests
             DataGridView service = (DataGridView)form.Controls.Find("service_grid", true)[0];
             ComboBox filter = (ComboBox)form.Controls.Find("filter_box", true)[0];
             string[] names = service.Rows.Cast<DataGridViewRow>().Select(r => (string)r.Cells[(int)service_columns.instrument_name].Value).ToArray();
-            int ui = System.Array.IndexOf(names, "TELVERA UI"), ic = System.Array.IndexOf(names, "TELVERA IC"), vdas = System.Array.IndexOf(names, "VDAS2 CoPro");
+            int ui = System.Array.IndexOf(names, "TELVERA UI"), ic = ui + 1, vdas = System.Array.IndexOf(names, "VDAS2 CoPro");
 
-            Assert.Equal(3, production.Rows.Count);
+            Assert.Equal(4, production.Rows.Count);
             Assert.Equal(new[] { "Primary", "Secondary", "Primary" }, new[] { ui, ic, vdas }.Select(r => production.Rows[r].Cells[(int)production_columns.type_col].Value));
             DataGridViewComboBoxCell versions = (DataGridViewComboBoxCell)production.Rows[ui].Cells[(int)production_columns.versions_col];
             Assert.Equal(new object[] { "2.0.0", "2.1.0" }, versions.Items.Cast<object>());

@@ -9,7 +9,8 @@ using Xunit;
 /// <summary>
 /// The instrument stand-ins on socat pty pairs whose COM links sit in the test folder, the
 /// program's working directory: COM3 TELVERA UI with a slave over USB, COM4 VDAS2 CoPro over
-/// serial, COM5 an id that instruments.csv does not list, and COM6 with nobody behind it.
+/// serial, COM5 an id that instruments.csv does not list, COM6 with nobody behind it and COM7
+/// TELVERA IC with no slave over USB.
 /// </summary>
 public class StandIns : IDisposable
 {
@@ -24,6 +25,7 @@ public class StandIns : IDisposable
         Instrument("COM4", "serial", "1010", "1.1.0", "000456");
         Instrument("COM5", "USB", "4321", "1.0.0", "000789");
         Pair("COM6");
+        Instrument("COM7", "USB", "1008", "1.5.0", "000789");
     }
 
     string Pair(string name)
@@ -49,7 +51,7 @@ public class StandIns : IDisposable
     {
         foreach (Process process in processes)
             process.Kill();
-        foreach (string name in new[] { "COM3", "COM4", "COM5", "COM6" })
+        foreach (string name in new[] { "COM3", "COM4", "COM5", "COM6", "COM7" })
             File.Delete(name);
         Registry.LocalMachine.DeleteSubKeyTree("HARDWARE");
         Registry.LocalMachine.DeleteSubKeyTree("SOFTWARE");

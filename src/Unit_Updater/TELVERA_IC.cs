@@ -42,10 +42,6 @@ namespace Unit_Updater
                 return "";
         }
 
-        /// <summary>
-        /// When Control fails or the reply is rejected, Release is not called on this path, unlike
-        /// Serialq.
-        /// </summary>
         public override string SlaveVersionq()
         {
             string response = "";
@@ -58,6 +54,7 @@ namespace Unit_Updater
                     return string_helpers.VersionStringFromString(response);
                 }
             }
+            Release();
             return "";
         }
 
