@@ -376,11 +376,10 @@ namespace Unit_Updater
 
 			foreach(String port in FN)
 			{
-				if(port.Contains("COM"))
+				if(port.Contains("(COM"))
 				{
 					// Takes the text between the first "(" and the first ")", so "Standard Serial
-					// over Bluetooth link (COM5)" gives "COM5". A name with "COM" but no brackets
-					// makes Substring throw, and the exception ends the whole Bluetooth scan.
+					// over Bluetooth link (COM5)" gives "COM5".
 					String ptest = port.Substring(port.IndexOf('(')+1, port.IndexOf(')')-port.IndexOf('(')-1);
 
 					if(!bluetoothPorts.Contains(ptest))
@@ -392,7 +391,7 @@ namespace Unit_Updater
 
 			foreach(String port in CS)
 			{
-				if(port.Contains("COM"))
+				if(port.Contains("(COM"))
 				{
 					// Same bracket extraction as above. Note that every port under Enum\Root\PORTS
 					// with a COM name is treated as Bluetooth here, whether or not it is one.
@@ -566,11 +565,9 @@ namespace Unit_Updater
 					}
 					else // workaround to deal with whitespace at the end of port names extracted from the registry
 					{
-						// Assumes the registry value carries one trailing character such as a
-						// space, so it is cut off before matching again. A value of "COM12 "
-						// becomes "COM12". An empty value would throw here, which is caught by the
-						// outer handler and ends the whole scan.
-						String temp_port_name = keyD.KeyValue.Substring(0, keyD.KeyValue.Length - 1);
+						// Trailing whitespace is cut off before matching again, so a value of
+						// "COM12 " becomes "COM12".
+						String temp_port_name = keyD.KeyValue.TrimEnd();
 						if(bluetoothPorts.Contains(temp_port_name))
 						{
 							temp_port = CreateBluetoothPort(temp_port_name);
@@ -825,7 +822,16 @@ namespace Unit_Updater
 					continue;
 				}
 
-				instrument = InstrumentSearch();
+				try
+				{
+					instrument = InstrumentSearch();
+				}
+				catch
+				{
+					// Closed here too, so the next scan can set the port name.
+					port.Close();
+					throw;
+				}
 
 				if(instrument != null)
 				{
