@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Collections;
 using System.Globalization;
+using System.Text.RegularExpressions;
 
 namespace Unit_Updater
 {
@@ -27,14 +28,13 @@ namespace Unit_Updater
         }
 
         /// <summary>
-        /// Takes the text between the last "[V" and the first "]", e.g. "unit[V1.2.3].bin" gives
-        /// "1.2.3". The first "]" anywhere in the path is used, so a "]" earlier in the path breaks
-        /// the slice.
+        /// Takes the text between the last "[V" and the "]" after it, e.g. "unit[V1.2.3].bin" gives
+        /// "1.2.3".
         /// </summary>
         public string VersionStringFromFile(string filename)
         {
             int v_start = filename.LastIndexOf("[V") + 2;
-            int v_end = filename.IndexOf("]");
+            int v_end = filename.IndexOf("]", v_start);
             string version = filename.Substring(v_start, v_end-v_start);
             return version;
         }
@@ -51,18 +51,20 @@ namespace Unit_Updater
         }
 
         /// <summary>
-        /// Turns a version into a sortable number by removing only the second dot, e.g. "1.2.3"
-        /// becomes 1.23. A later dot is kept and makes parsing fail.
+        /// Turns a version into a sortable number: each number after the first dot is padded to
+        /// three digits and the second dot removed, e.g. "1.2.10" becomes 1.002010. A later dot is
+        /// kept and makes parsing fail.
         /// </summary>
         public double VersionStringToNumber(string version)
         {
             int first = version.IndexOf('.');
+            version = version.Substring(0, first + 1) + Regex.Replace(version.Substring(first + 1), "[0-9]+", m => m.Value.PadLeft(3, '0'));
             int second = version.IndexOf('.', first + 1);
             if(second!=-1)
                 version = version.Remove(second, 1);
 
             string letter;
-            // A "T" suffix is stripped, keeping the digits after it, e.g. "1.2T5" gives 1.25. A
+            // A "T" suffix is stripped, keeping the digits after it, e.g. "1.2T5" gives 1.002005. A
             // trailing "T" with nothing after it returns -1.
             if(version.Contains("T"))
             {
@@ -219,8 +221,8 @@ namespace Unit_Updater
        
 
         /// <summary>
-        /// Same grouping and ordering as FilterAllFilesForAllIDs, limited to paths containing the
-        /// id's decimal text, so id 1 also matches "12" or "2021".
+        /// Same grouping and ordering as FilterAllFilesForAllIDs, limited to paths holding the id
+        /// as a whole number before the version, so id 1 matches "A 1[V2.0]" but not "A 12[V1.0]".
         /// </summary>
         void FilterAll(int id, bool is_secondary)
         {
@@ -230,7 +232,7 @@ namespace Unit_Updater
             ArrayList working_files = new ArrayList();
             foreach (string filename in files)
             {
-                if (filename.Contains(Convert.ToString(id)))
+                if (Regex.IsMatch(filename.Substring(0, filename.LastIndexOf("[V")), "(?<![0-9])" + id + "(?![0-9])"))
                 {
                     if (is_secondary)
                     {
@@ -349,7 +351,7 @@ namespace Unit_Updater
             double ver = VersionStringToNumber(version);
             foreach (string filename in files)
             {
-                if (filename.Contains(Convert.ToString(id)))
+                if (Regex.IsMatch(filename.Substring(0, filename.LastIndexOf("[V")), "(?<![0-9])" + id + "(?![0-9])"))
                 {
                     if (is_secondary)
                     {
@@ -389,7 +391,7 @@ namespace Unit_Updater
             double ver = 0;
             foreach (string filename in files)
             {
-                if (filename.Contains(Convert.ToString(id)))
+                if (Regex.IsMatch(filename.Substring(0, filename.LastIndexOf("[V")), "(?<![0-9])" + id + "(?![0-9])"))
                 {
                     if (is_secondary)
                     {
@@ -424,11 +426,12 @@ namespace Unit_Updater
         }
 
         /// <summary>
-        /// With no files found, filtered_files is left as it was rather than cleared. The newer
-        /// filter falls to FilterAll here because no version is given.
+        /// With no files found, filtered_files is cleared. The newer filter falls to FilterAll here
+        /// because no version is given.
         /// </summary>
         public void FilterFiles(file_filter filter, int id, bool is_secondary)
         {
+            filtered_files.Clear();
             if(files.Count != 0)
             {
                 switch(filter)
