@@ -51,6 +51,15 @@ namespace Unit_Updater
         }
 
         /// <summary>
+        /// True when the path before the version tag holds the id as a whole number, so id 1
+        /// matches "A 1[V2.0]" but not "A 12[V1.0]".
+        /// </summary>
+        bool HoldsID(string filename, int id)
+        {
+            return Regex.IsMatch(filename.Substring(0, filename.LastIndexOf("[V")), "(?<![0-9])" + id + "(?![0-9])");
+        }
+
+        /// <summary>
         /// Turns a version into a sortable number: each number after the first dot is padded to
         /// three digits and the second dot removed, e.g. "1.2.10" becomes 1.002010. A later dot is
         /// kept and makes parsing fail.
@@ -221,8 +230,7 @@ namespace Unit_Updater
        
 
         /// <summary>
-        /// Same grouping and ordering as FilterAllFilesForAllIDs, limited to paths holding the id
-        /// as a whole number before the version, so id 1 matches "A 1[V2.0]" but not "A 12[V1.0]".
+        /// Same grouping and ordering as FilterAllFilesForAllIDs, limited to the id's files.
         /// </summary>
         void FilterAll(int id, bool is_secondary)
         {
@@ -232,7 +240,7 @@ namespace Unit_Updater
             ArrayList working_files = new ArrayList();
             foreach (string filename in files)
             {
-                if (Regex.IsMatch(filename.Substring(0, filename.LastIndexOf("[V")), "(?<![0-9])" + id + "(?![0-9])"))
+                if (HoldsID(filename, id))
                 {
                     if (is_secondary)
                     {
@@ -351,7 +359,7 @@ namespace Unit_Updater
             double ver = VersionStringToNumber(version);
             foreach (string filename in files)
             {
-                if (Regex.IsMatch(filename.Substring(0, filename.LastIndexOf("[V")), "(?<![0-9])" + id + "(?![0-9])"))
+                if (HoldsID(filename, id))
                 {
                     if (is_secondary)
                     {
@@ -391,7 +399,7 @@ namespace Unit_Updater
             double ver = 0;
             foreach (string filename in files)
             {
-                if (Regex.IsMatch(filename.Substring(0, filename.LastIndexOf("[V")), "(?<![0-9])" + id + "(?![0-9])"))
+                if (HoldsID(filename, id))
                 {
                     if (is_secondary)
                     {
