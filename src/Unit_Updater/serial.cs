@@ -541,14 +541,14 @@ namespace Unit_Updater
 				MessageBox.Show(E.Message, "Current " + currentVersionPorts.Count.ToString());
 			}
 
-			bool bluetooth_match = false;
+			bool trimmed_match = false;
 			PortDetails temp_port;
 
 			try
 			{
 				foreach(KeyData keyD in serialcomm)
 				{
-					bluetooth_match = false; // default condition
+					trimmed_match = false; // default condition
 
 					// create empty port
 					temp_port = new PortDetails();
@@ -571,12 +571,12 @@ namespace Unit_Updater
 						if(bluetoothPorts.Contains(temp_port_name))
 						{
 							temp_port = CreateBluetoothPort(temp_port_name);
-							bluetooth_match = true;
+							trimmed_match = true;
 						}
 						else if(currentVersionPorts.Contains(temp_port_name))
 						{
 							temp_port = CreateOtherPort(temp_port_name, keyD.KeyName);
-							bluetooth_match = true;
+							trimmed_match = true;
 						}
 
 						if(!string.IsNullOrEmpty(temp_port.portname))
@@ -584,26 +584,26 @@ namespace Unit_Updater
 							// Ports matched only after trimming are held back and added after the
 							// loop, so a port already found under its exact name is not listed
 							// twice.
-							if(bluetooth_match)
+							if(trimmed_match)
 								deferredPorts.Add(temp_port);
 						}
 					}
 
 					// if we now have a valid port, add it to our list
-					if(!string.IsNullOrEmpty(temp_port.portname) && !bluetooth_match)
+					if(!string.IsNullOrEmpty(temp_port.portname) && !trimmed_match)
 					{
 						validPorts.Add(temp_port);
 					}
 				} // end of foreach SerialComm
 
 				// add our deferred ports to the return list
-				foreach (PortDetails temp_btport in deferredPorts)
+				foreach (PortDetails deferred_port in deferredPorts)
 				{
 					bool is_dupe = false;
 
 					foreach(PortDetails p in validPorts)
 					{
-						if(p.portname == temp_btport.portname)
+						if(p.portname == deferred_port.portname)
 						{
 							is_dupe = true;
 							break;
@@ -612,7 +612,7 @@ namespace Unit_Updater
 
 					if(!is_dupe)
 					{
-						validPorts.Add(temp_btport);
+						validPorts.Add(deferred_port);
 					}
 				}
 			}
