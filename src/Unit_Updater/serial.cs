@@ -380,11 +380,11 @@ namespace Unit_Updater
 				{
 					// Takes the text between the first "(" and the first ")", so "Standard Serial
 					// over Bluetooth link (COM5)" gives "COM5".
-					String ptest = port.Substring(port.IndexOf('(')+1, port.IndexOf(')')-port.IndexOf('(')-1);
+					String port_name = port.Substring(port.IndexOf('(')+1, port.IndexOf(')')-port.IndexOf('(')-1);
 
-					if(!bluetoothPorts.Contains(ptest))
+					if(!bluetoothPorts.Contains(port_name))
 					{
-						bluetoothPorts.Add(ptest);
+						bluetoothPorts.Add(port_name);
 					}
 				}
 			}
@@ -395,11 +395,11 @@ namespace Unit_Updater
 				{
 					// Same bracket extraction as above. Note that every port under Enum\Root\PORTS
 					// with a COM name is treated as Bluetooth here, whether or not it is one.
-					String ptest = port.Substring(port.IndexOf('(')+1, port.IndexOf(')')-port.IndexOf('(')-1);
+					String port_name = port.Substring(port.IndexOf('(')+1, port.IndexOf(')')-port.IndexOf('(')-1);
 
-					if(!bluetoothPorts.Contains(ptest))
+					if(!bluetoothPorts.Contains(port_name))
 					{
-						bluetoothPorts.Add(ptest);
+						bluetoothPorts.Add(port_name);
 					}
 				}
 			}
