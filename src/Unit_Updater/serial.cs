@@ -751,8 +751,6 @@ namespace Unit_Updater
 
 		public instrument_data InstrumentSearch()
 		{			
-			instrument_data instrument = null;
-			instrument_data returnable_data = null;
 			int[] baud_rates; 
 			int instrument_id = 0;
 
@@ -779,12 +777,10 @@ namespace Unit_Updater
 				if(instrument_id != 0 && instrument_id > 0 && instrument_id < 10000)
 				{
 					port_details.baudrate = baud_rate;
-					instrument = GetInstrumentInfo(instrument_id);
-					returnable_data = instrument;
-					return returnable_data;
+					return GetInstrumentInfo(instrument_id);
 				}
 			}
-			return returnable_data;
+			return null;
 		}
 
 		public void FindInstruments()
