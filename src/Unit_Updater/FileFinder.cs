@@ -44,10 +44,10 @@ namespace Unit_Updater
         /// </summary>
         public string FilenameFromFile(string filename)
         {
-            int v_start = filename.LastIndexOf("\\") + 1;
-            int v_end = filename.Length;
-            string version = filename.Substring(v_start, v_end - v_start);
-            return version;
+            int name_start = filename.LastIndexOf("\\") + 1;
+            int name_end = filename.Length;
+            string name = filename.Substring(name_start, name_end - name_start);
+            return name;
         }
 
         /// <summary>
